@@ -1,0 +1,38 @@
+using System;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.GraphicsInterface;
+
+namespace acMain
+{
+    internal static class ErrorHandler
+    {
+        public static void PrintError(Exception _error)
+        {
+            // This needs an active document; without one doc is null.
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Editor ed = doc.Editor;
+            ed.WriteMessage("\nABBRUCH: " + _error.Message);
+        }
+    }
+
+    internal class acMain : ImageToPixelSolid.ToolMain.mInitialize
+    {
+        //Datenbank, Dokument und Editor der aktuellen Zeichnung ermitteln
+        internal static void _myInit()
+        {
+            // The database, document and editor are taken from whatever drawing is active at the
+            // time of the call.
+            ImageToPixelSolid.ToolMain.mInitialize._db = HostApplicationServices.WorkingDatabase;
+            ImageToPixelSolid.ToolMain.mInitialize._doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            ImageToPixelSolid.ToolMain.mInitialize._ed = ImageToPixelSolid.ToolMain.mInitialize._doc.Editor;
+        }
+
+        public acMain()
+        {
+        }
+    }
+}
