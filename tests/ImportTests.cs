@@ -14,7 +14,7 @@ namespace ImageToPixelSolid.Tests
     {
         private static string MakeImage(int width, int height, PixelFormat format, ImageFormat type, Func<int, int, Color> pixel)
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "." + type.ToString().ToLower());
+            string path = Path.Combine(Path.GetTempPath(), "ImageToPixelSolid-" + width + "x" + height + "." + type.ToString().ToLower());
             using (Bitmap bmp = new Bitmap(width, height, format))
             {
                 for (int x = 0; x < width; x++)

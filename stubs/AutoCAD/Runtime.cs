@@ -10,7 +10,7 @@ namespace Autodesk.AutoCAD.Runtime
         void Terminate();
     }
 
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Method)]
     public sealed class CommandMethodAttribute : Attribute
     {
         public CommandMethodAttribute(string globalName) { GlobalName = globalName; }
