@@ -28,7 +28,7 @@ namespace Autodesk.AutoCAD
             foreach (IExtensionApplication app in apps) app.Initialize();
 
             string name;
-            while ((name = Prompt("\nCommand: ")) != null)
+            while ((name = Application.DocumentManager.MdiActiveDocument.Editor.Ask("\nCommand: ", text => true, true)) != null)
             {
                 if (name.Length == 0) continue;
                 MethodInfo command = plugin.GetExportedTypes().SelectMany(t => t.GetMethods())
@@ -51,13 +51,6 @@ namespace Autodesk.AutoCAD
             foreach (IExtensionApplication app in apps) app.Terminate();
             List(db);
             return 0;
-        }
-
-        private static string Prompt(string message)
-        {
-            Console.Write(message);
-            string line = Console.In.ReadLine();
-            return line == null ? null : line.Trim();
         }
 
         private static void List(Database db)
