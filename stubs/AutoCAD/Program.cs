@@ -21,8 +21,8 @@ namespace Autodesk.AutoCAD
                 return 2;
             }
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            Assembly plugin = Assembly.LoadFrom(args[0]);
-            IExtensionApplication[] apps = plugin.GetExportedTypes()
+            Type[] types = Assembly.LoadFrom(args[0]).GetExportedTypes();
+            IExtensionApplication[] apps = types
                 .Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract)
                 .Select(t => (IExtensionApplication)Activator.CreateInstance(t)).ToArray();
             foreach (IExtensionApplication app in apps) app.Initialize();
@@ -31,7 +31,7 @@ namespace Autodesk.AutoCAD
             while ((name = Application.DocumentManager.MdiActiveDocument.Editor.Ask("\nCommand: ", text => true, true)) != null)
             {
                 if (name.Length == 0) continue;
-                MethodInfo command = plugin.GetExportedTypes().SelectMany(t => t.GetMethods())
+                MethodInfo command = types.SelectMany(t => t.GetMethods())
                     .FirstOrDefault(m => m.GetCustomAttributes<CommandMethodAttribute>()
                         .Any(a => string.Equals(a.GlobalName, name, StringComparison.OrdinalIgnoreCase)));
                 if (command == null)
