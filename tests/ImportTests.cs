@@ -91,6 +91,12 @@ namespace ImageToPixelSolid.Tests
             Assert.Equal(540, solids.Length);
             Assert.Equal(new Point3d(538.5, 0.5, 0), solids[539].GetPointAt(0));
             Assert.Equal(new Point3d(539.5, 450.5, 0), solids[539].GetPointAt(3));
+
+            // A GIF loads with indexed colours and is reduced the same way.
+            before = Host.ModelSpace();
+            path = MakeImage(600, 500, PixelFormat.Format24bppRgb, ImageFormat.Gif, (x, y) => Color.Navy);
+            Host.Run(new Commands()._cmdGifIn, path, "Ja", "", "0,0", "");
+            Assert.Equal(540, Solids(Placed(before)).Length);
         }
 
         [Fact]

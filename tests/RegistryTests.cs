@@ -1,4 +1,6 @@
 using System.IO;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using ImageToPixelSolid.ToolMain;
 using Microsoft.Win32;
@@ -31,6 +33,17 @@ namespace ImageToPixelSolid.Tests
                     Assert.Equal("-JPGIN", commands.GetValue("-JPGIN"));
                 }
             }
+        }
+
+        [Fact]
+        public void LoadingWithoutADrawingStillWritesTheEntry()
+        {
+            new Commands().UNREGISTER();
+            Document doc = Application.DocumentManager.MdiActiveDocument;
+            Application.DocumentManager.MdiActiveDocument = null;
+            try { new mInitialize().Initialize(); }
+            finally { Application.DocumentManager.MdiActiveDocument = doc; }
+            Assert.NotNull(Entry());
         }
 
         [Fact]

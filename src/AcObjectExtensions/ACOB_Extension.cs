@@ -146,9 +146,9 @@ namespace AcObjectExtensions  //Erweiterungen für AutoCAD-Objects
                 return _SymRec;
             else
             {
-                // The record is only closed when one was found; closing it on a null id would
-                // dereference a null record.
-                if (_Id != ObjectId.Null)
+                // The record is only closed when it was opened; a name that was not found, or a
+                // record that could not be opened (an erased one), leaves it null.
+                if (_SymRec != null)
                     _SymRec.Close();   //Symbol oder Table muss wieder freigegeben werden !!!
                 return _Id;
             }

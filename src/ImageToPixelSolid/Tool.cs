@@ -142,10 +142,9 @@ namespace ImageToPixelSolid
                     {
 
 
-                        // The new bitmap keeps the source pixel format; indexed formats cannot
-                        // give a Graphics object, which is why this block sits inside a try that
-                        // aborts with a message.
-                        Bitmap ResizedImage = new Bitmap(_WidthResized, _HeightResized, _bmp.PixelFormat);
+                        // The new bitmap keeps the source pixel format, except that an indexed
+                        // one (GIF, 8-bit BMP) cannot give a Graphics object and becomes 32-bit ARGB.
+                        Bitmap ResizedImage = new Bitmap(_WidthResized, _HeightResized, (_bmp.PixelFormat & PixelFormat.Indexed) != 0 ? PixelFormat.Format32bppArgb : _bmp.PixelFormat);
 
                         Graphics gr = Graphics.FromImage(ResizedImage);
                         Rectangle imageQuadrilatero = new Rectangle(0, 0, ResizedImage.Width, ResizedImage.Height);
@@ -163,6 +162,8 @@ namespace ImageToPixelSolid
 
                         //Disegno la nuova immagine
                         gr.DrawImage(_bmp, imageQuadrilatero, 0, 0, _bmp.Width, _bmp.Height, GraphicsUnit.Pixel, Attributes);
+                        gr.Dispose();
+                        Attributes.Dispose();
 
                         _bmp = ResizedImage;
 
@@ -170,25 +171,29 @@ namespace ImageToPixelSolid
                     catch (System.Exception ex)
                     {
                         System.Windows.Forms.MessageBox.Show(ex.Message, "Abbruch", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        _Image.Dispose();
                         return;
                     }
                 }
                 else
                 {
                     System.Windows.Forms.MessageBox.Show("Bild wird nicht erzeugt!", "Abbruch", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    _Image.Dispose();
                     return;
                 }
             }
 
             // get if the white pixels should be drawn
             PromptResult _prDrawWhitePixel = mInitialize._ed.dtGetYesNo("\nWeiße Pixel Zeichnen?", false);
-            if (_prDrawWhitePixel.Status != PromptStatus.OK) return;
+            if (_prDrawWhitePixel.Status != PromptStatus.OK) { _Image.Dispose(); return; }
 
             // Any answer other than "Nein" keeps white pixels, so white is only skipped on an
             // explicit no.
             bool _NoDrawWhitePixel = _prDrawWhitePixel.StringResult == "Nein" ? true : false;
 
             List<Solid> _ImageSolids = GetImageSolids(_bmp, "0", _NoDrawWhitePixel);
+            // The pixels are read, so the file is released.
+            _Image.Dispose();
 
             if (_ImageSolids.Count > 0)
             {

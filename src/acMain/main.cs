@@ -11,8 +11,9 @@ namespace acMain
     {
         public static void PrintError(Exception _error)
         {
-            // This needs an active document; without one doc is null.
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            // Without an active document there is no command line, so the message goes to a box.
+            if (doc == null) { System.Windows.Forms.MessageBox.Show("ABBRUCH: " + _error.Message); return; }
             Editor ed = doc.Editor;
             ed.WriteMessage("\nABBRUCH: " + _error.Message);
         }

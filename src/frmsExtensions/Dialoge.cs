@@ -74,18 +74,20 @@ namespace frmsExtensions
             }
             // The list must not be empty, because Substring(1) on an empty filter throws.
             _filter = _filter.Substring(1);
-            OpenFileDialog _ofd = new OpenFileDialog();
-            _ofd.FileName = _FileName;
-            _ofd.AddExtension = true;
-            _ofd.Filter = _filter;
-            // The first entry of the list also becomes the default extension.
-            _ofd.DefaultExt = "*." + _fes[0].Extension;
-            DialogResult _dr = _ofd.ShowDialog();
-            // Cancel or any result other than OK returns null instead of a file name.
-            if (_dr != DialogResult.OK)
-                return null;
-            else
-                return _ofd.FileName;
+            using (OpenFileDialog _ofd = new OpenFileDialog())
+            {
+                _ofd.FileName = _FileName;
+                _ofd.AddExtension = true;
+                _ofd.Filter = _filter;
+                // The first entry of the list also becomes the default extension.
+                _ofd.DefaultExt = _fes[0].Extension;
+                DialogResult _dr = _ofd.ShowDialog();
+                // Cancel or any result other than OK returns null instead of a file name.
+                if (_dr != DialogResult.OK)
+                    return null;
+                else
+                    return _ofd.FileName;
+            }
         }
     }
 }

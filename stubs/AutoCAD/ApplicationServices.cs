@@ -13,7 +13,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public class DocumentCollection
     {
-        public Document MdiActiveDocument { get; } = new Document();
+        // Null while no drawing is open, as when the host loads plug-ins at its start (tests set it).
+        public Document MdiActiveDocument { get; internal set; } = new Document();
     }
 }
 

@@ -157,7 +157,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class HostApplicationServices
     {
         public static HostApplicationServices Current { get; } = new HostApplicationServices();
-        public static Database WorkingDatabase { get { return ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database; } }
+        public static Database WorkingDatabase { get { return ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Database; } }
 
         /// <summary>The host's key under HKEY_CURRENT_USER; it exists whenever it is asked for.</summary>
         public string RegistryProductRootKey

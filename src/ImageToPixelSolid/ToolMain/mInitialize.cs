@@ -63,7 +63,9 @@ namespace ImageToPixelSolid.ToolMain
 
             Database db = HostApplicationServices.WorkingDatabase;
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            // The banner needs an active document to write to, so loading without one fails here.
+            // The banner needs an active document to write to; loading at startup without one
+            // skips it, the registry entry above is already written.
+            if (doc == null) return;
             Editor ed = doc.Editor;
             ed.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
             ed.WriteMessage("\n" + _Company);
