@@ -73,7 +73,7 @@ namespace ImageToPixelSolid.Tests
         public void MissingFileDrawsNothing()
         {
             ObjectId[] before = Host.ModelSpace();
-            string output = Host.Run(new Commands()._cmdXRefBind, "/no/such/file.png");
+            string output = Host.Run(new Commands()._cmdImageToPixelSolid, "/no/such/file.png");
             Assert.Contains("Datei nicht gefunden!", output);
             Assert.Equal(before, Host.ModelSpace());
         }

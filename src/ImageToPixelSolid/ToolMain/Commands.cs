@@ -24,7 +24,7 @@ namespace ImageToPixelSolid.ToolMain
         /// "*" passes no single file type, so this command is not tied to one image format.
         /// </summary>
         [CommandMethod("FENLAVIA-ImageToPixelSolid")]
-        public void cmdXRefBind() { Tool.RunTool("*"); }
+        public void cmdImageToPixelSolid() { Tool.RunTool("*"); }
         [CommandMethod("BMPIN")]
         public void cmdBmpIn() { Tool.RunTool("bmp"); }
         [CommandMethod("GIFIN")]
@@ -38,7 +38,7 @@ namespace ImageToPixelSolid.ToolMain
 
         //ohne Dialog
         [CommandMethod("-FENLAVIA-ImageToPixelSolid")]
-        public void _cmdXRefBind() { Tool._RunTool("*"); }
+        public void _cmdImageToPixelSolid() { Tool._RunTool("*"); }
         [CommandMethod("-BMPIN")]
         public void _cmdBmpIn() { Tool._RunTool("bmp"); }
         [CommandMethod("-GIFIN")]
