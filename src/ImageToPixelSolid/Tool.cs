@@ -304,7 +304,7 @@ namespace ImageToPixelSolid
 
             List<Solid> _Solids = new List<Solid>();
 
-            bool _LastPixelRowDRaw = false;
+            bool _LastPixelSkipped = false;
 
             for (int x = 0; x < _bmp.Width; x++)
             {
@@ -317,7 +317,7 @@ namespace ImageToPixelSolid
                     if (_NoDrawWhitePixel && _Color.Name == "ffffffff")
                     {
                         // A white pixel. Don't draw it. 
-                        _LastPixelRowDRaw = true;
+                        _LastPixelSkipped = true;
                     }
                     else
                     {
@@ -328,18 +328,18 @@ namespace ImageToPixelSolid
                         int _RevY = _bmp.Height - y;
 
                         //******
-                        Point3d PSE = new Point3d(x - 0.5, _RevY - 0.5, 0);
-                        Point3d PSW = new Point3d(x + 0.5, _RevY - 0.5, 0);
+                        Point3d PSW = new Point3d(x - 0.5, _RevY - 0.5, 0);
+                        Point3d PSE = new Point3d(x + 0.5, _RevY - 0.5, 0);
                         Point3d PNE = new Point3d(x + 0.5, _RevY + 0.5, 0);
                         Point3d PNW = new Point3d(x - 0.5, _RevY + 0.5, 0);
 
                         // *** Create a Solid ***
-                        Solid GeneratedSolid = new Solid(PSE, PSW, PNW, PNE);
+                        Solid GeneratedSolid = new Solid(PSW, PSE, PNW, PNE);
                         GeneratedSolid.LayerId = LayerId;
                         GeneratedSolid.Color = _ColorAcad;
 
                         // --- Check if we have to draw the next pixel ---
-                        if (y == 0 || _LastPixelRowDRaw)
+                        if (y == 0 || _LastPixelSkipped)
                         {
                             // We are in the first row. Add the pixel....
                             _Solids.Add(GeneratedSolid);
@@ -357,8 +357,8 @@ namespace ImageToPixelSolid
                             {
                                 // The two solids have the saame color. Update the first and add him again ;-)
                                 _Solids.RemoveAt(_Solids.Count - 1);
-                                _Solid.SetPointAt(0, PSE);
-                                _Solid.SetPointAt(1, PSW);
+                                _Solid.SetPointAt(0, PSW);
+                                _Solid.SetPointAt(1, PSE);
                                 // The merged solid keeps its top edge (points 2 and 3 from the
                                 // first pixel of the run) and only its bottom edge moves down to
                                 // the current pixel, so a run of equal colour becomes one tall
@@ -372,7 +372,7 @@ namespace ImageToPixelSolid
                         }
 
                         // --- Set the flag anyway ---
-                        _LastPixelRowDRaw = false;
+                        _LastPixelSkipped = false;
                     }
                 }
             }
@@ -464,11 +464,11 @@ namespace ImageToPixelSolid
 
     class BlockRefJig : EntityJig
     {
-        Point3d mCenterPt;
+        Point3d mPosition;
         Point3d mActualPoint;
 
 
-        public BlockRefJig(BlockReference br) : base(br) { mCenterPt = br.Position; }
+        public BlockRefJig(BlockReference br) : base(br) { mPosition = br.Position; }
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
@@ -494,12 +494,12 @@ namespace ImageToPixelSolid
         protected override bool Update()
         {
             // assign values from the sampler()
-            mCenterPt = mActualPoint;
+            mPosition = mActualPoint;
 
             // update the current entity
             try
             {
-                ((BlockReference)Entity).Position = mCenterPt;
+                ((BlockReference)Entity).Position = mPosition;
             }
             catch (System.Exception)
             {
