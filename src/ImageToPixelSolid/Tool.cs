@@ -104,10 +104,6 @@ namespace ImageToPixelSolid
             acMain.acMain._myInit();
             extendedInit();
 
-            Assembly myAssembly = Assembly.GetExecutingAssembly();
-
-            List<FileExtension> fl = GetExtension(_Filter);
-
             System.Drawing.Image _Image = System.Drawing.Image.FromFile(_selectedFile);
             Bitmap _bmp = (Bitmap)_Image;
 
@@ -189,7 +185,7 @@ namespace ImageToPixelSolid
 
             // Any answer other than "Nein" keeps white pixels, so white is only skipped on an
             // explicit no.
-            bool _NoDrawWhitePixel = _prDrawWhitePixel.StringResult == "Nein" ? true : false;
+            bool _NoDrawWhitePixel = _prDrawWhitePixel.StringResult == "Nein";
 
             List<Solid> _ImageSolids = GetImageSolids(_bmp, "0", _NoDrawWhitePixel);
             // The pixels are read, so the file is released.
@@ -215,9 +211,8 @@ namespace ImageToPixelSolid
                         }
 
 
-                        // Name and id are read before closing, because the jig needs the record's
+                        // The id is read before closing, because the jig needs the record's
                         // ObjectId afterwards.
-                        string btrName = btr.Name;
                         ObjectId _BtrId = btr.ObjectId;
 
                         bt.Close();
@@ -265,8 +260,7 @@ namespace ImageToPixelSolid
                                     // scale is forced to 1, because one drawing unit equals one
                                     // pixel.
                                     br.Rotation = jig.mActualRotation;
-                                    Scale3d _Scale = new Scale3d(1, 1, 1);
-                                    br.ScaleFactors = _Scale;
+                                    br.ScaleFactors = new Scale3d(1, 1, 1);
 
                                     br.LayerId = mInitialize._db.Clayer;
                                 }
@@ -288,7 +282,6 @@ namespace ImageToPixelSolid
 
         private static List<Solid> GetImageSolids(Bitmap _bmp, string _Layer, bool _NoDrawWhitePixel)
         {
-            bool _NewLayer = false;
             ObjectId LayerId = ObjectId.Null;
 
             using (Transaction myT = mInitialize._db.TransactionManager.StartTransaction())
@@ -299,8 +292,6 @@ namespace ImageToPixelSolid
                 LayerId = mInitialize._db.dtGetLayerTableRecord(myT, _Layer, true);
                 myT.Commit();
             }
-
-            Point3d PixelCenter = new Point3d();
 
             List<Solid> _Solids = new List<Solid>();
 
@@ -350,10 +341,8 @@ namespace ImageToPixelSolid
                             // is the last list entry, so it can be extended; this relies on
                             // columns being scanned top to bottom with y running inside x.
                             Solid _Solid = _Solids[_Solids.Count - 1];
-                            Autodesk.AutoCAD.Colors.Color _SC = _Solid.Color;
-
                             // --- Compare the colors. If the match, we update the solid ---
-                            if (_SC == _ColorAcad)
+                            if (_Solid.Color == _ColorAcad)
                             {
                                 // The two solids have the saame color. Update the first and add him again ;-)
                                 _Solids.RemoveAt(_Solids.Count - 1);

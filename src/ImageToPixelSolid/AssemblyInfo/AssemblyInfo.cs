@@ -95,7 +95,7 @@ namespace ImageToPixelSolid.AssemblyInfo
                                     mInitialize.CommandsLocal.Add(_lCmdName);
                                 // and add the group if there is one
                                 if (_CmdAttr.GroupName != null && !(mInitialize.CommandGroups.Contains(_CmdAttr.GroupName)))
-                                    mInitialize.CommandGroups.Add(_CmdAttr.GroupName); ;
+                                    mInitialize.CommandGroups.Add(_CmdAttr.GroupName);
                             }// end of CommandMethodAttribute check
                         } // end of attribute loop
                     } // end of method loop

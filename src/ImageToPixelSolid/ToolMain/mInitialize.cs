@@ -61,7 +61,6 @@ namespace ImageToPixelSolid.ToolMain
             _CommandsDisplayed.Add(@"-> JPG-Bild als Solidpixel einfügen: ""JPGIN"" (ohne Dialog: ""-JPGIN""");
             _CommandsDisplayed.Add(@"-> Automatisches Laden abschalten: ""FENLAVIA-ImageToPixelSolid-Unregister""");
 
-            Database db = HostApplicationServices.WorkingDatabase;
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             // The banner needs an active document to write to; loading at startup without one
             // skips it, the registry entry above is already written.
